@@ -122,4 +122,15 @@ public class AdvancedPropertyGridTests
         Assert.False(Find<CheckBox>(grid).Checked);
         Assert.Equal(new[] { "Name", "B" }, Rows(grid)[0]);
     }
+
+    [Fact]
+    public void TheExampleDialogHandsItsSelectionToTheControl()
+    {
+        TextStylesDialog dialog = new TextStylesDialog();
+        dialog.StyleList.SetSelected(2, true);
+        Assert.Equal(new[] { "Name", "Note" }, Rows(dialog.Grid)[0]);
+        Assert.True(Find<CheckBox>(dialog.Grid).Enabled);
+        dialog.StyleList.SetSelected(2, false);
+        Assert.Null(Find<ListView>(dialog.Grid));
+    }
 }
