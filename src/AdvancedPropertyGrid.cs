@@ -189,7 +189,7 @@ namespace TextStyle
                 return false;
     
             TSListEntry** pEntries = ElementDataHandler.GetData(entries, 0);
-            return (((int)TSListEntry.GetComparisonFlagsFromMask(*pEntries) & 16) != 0) ||
+            return ((TSListEntry.GetComparisonFlagsFromMask(*pEntries) & 16) != 0) ||
                 (ElementDataHandler.GetItemNumber(entries) == 2);
         }
 
@@ -198,7 +198,7 @@ namespace TextStyle
         {
             if (1 != ElementDataHandler.GetItemNumber(entries))
                 return false;
-            return ((((int)TSListEntry.GetComparisonFlagsFromMask(*ElementDataHandler.GetData(entries, 0)) >> 4) & 1) != 0);
+            return (((TSListEntry.GetComparisonFlagsFromMask(*ElementDataHandler.GetData(entries, 0)) >> 4) & 1) != 0);
         }
 
         #endregion
