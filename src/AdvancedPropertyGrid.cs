@@ -158,18 +158,15 @@ namespace TextStyle
             {
                 m_Container.Controls.Remove(m_stylePane);    
             }
-            TextStylePropertyPane oldPane = m_stylePane;
-            if (null != oldPane)
+            if (null != m_stylePane)
             {
-                oldPane.Dispose();
+                m_stylePane.Dispose();
                 m_stylePane = null;
             }
             m_stylePane = pane;
-            Size minSizeStyle = new Size(STYLEPANE_WIDTH, STYLEPANE_HEIGHT);
-            m_stylePane.MinimumSize = minSizeStyle;
+            m_stylePane.MinimumSize = new Size(STYLEPANE_WIDTH, STYLEPANE_HEIGHT);
 
-            Point locationPanestyle = new Point(4, COMBOBOX_HEIGHT);
-            m_stylePane.Location = locationPanestyle;
+            m_stylePane.Location = new Point(4, COMBOBOX_HEIGHT);
 
             m_Container.Controls.Add(m_stylePane);
 
@@ -188,8 +185,7 @@ namespace TextStyle
             if (0 == ElementDataHandler.GetItemNumber(entries))
                 return false;
     
-            TSListEntry** pEntries = ElementDataHandler.GetData(entries, 0);
-            return ((TSListEntry.GetComparisonFlagsFromMask(*pEntries) & 16) != 0) ||
+            return ((TSListEntry.GetComparisonFlagsFromMask(*ElementDataHandler.GetData(entries, 0)) & 16) != 0) ||
                 (ElementDataHandler.GetItemNumber(entries) == 2);
         }
 
@@ -451,10 +447,9 @@ namespace TextStyle
             {
                 m_Container.Controls.Remove(m_stylePane);
             }
-            TextStylePropertyPane oldPane = m_stylePane;
-            if (null != oldPane)
+            if (null != m_stylePane)
             {
-                oldPane.Dispose();
+                m_stylePane.Dispose();
                 m_stylePane = null;
             }
 
