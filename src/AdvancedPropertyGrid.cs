@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Design;
 
@@ -179,7 +178,6 @@ namespace TextStyle
             SetSize(Width, Height);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         unsafe bool EnableComparisonMode(std.p* entries)
         {
             if (0 == ElementDataHandler.GetItemNumber(entries))
@@ -189,7 +187,6 @@ namespace TextStyle
                 (ElementDataHandler.GetItemNumber(entries) == 2);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         unsafe bool EnableLibDiffCheckBox(std.p* entries)
         {
             if (1 != ElementDataHandler.GetItemNumber(entries))
